@@ -36,7 +36,7 @@ namespace AlriLio.BL
                             ProductId = item.ProductId,
                             Quantity = item.Quantity,
                             StoreId = 0,
-                            ShoppingCartTypeId = (int)EnumShoppingCartType.ShoppingCart,
+                            ShoppingCartTypeId = (int)ShoppingCartType.ShoppingCart,
                             AttributesJSON = item.AttributesXml,
                             CreatedOnUtc = DateTime.UtcNow,
                             UpdatedOnUtc = DateTime.UtcNow

@@ -1,4 +1,3 @@
-using AlriLio.Common;
 using AlriLio.DiscountsOrOffers;
 using AlriLio.EF;
 using AlriLio.Models;
@@ -27,7 +26,7 @@ namespace AlriLio.BL
                 // list items are kept when out of stock.
                 var cartEntity = dbContext.ShoppingCartItems.Where(i => i.CustomerId == customerId &&
                            i.ShoppingCartTypeId == typeId &&
-                           i.Product.Published == true).WhereIf(() => typeId == (int)eShoppingCartType.ShoppingCart, x => x.Product.StockQuantity > 0).ToList();
+                           i.Product.Published == true).WhereIf(() => typeId == (int)ShoppingCartType.ShoppingCart, x => x.Product.StockQuantity > 0).ToList();
                 foreach (var item in cartEntity)
                 {
                     List<DiscountAtProductModel> discountsList = new List<DiscountAtProductModel>();
@@ -72,7 +71,7 @@ namespace AlriLio.BL
                 List<long> wishListProducts = new List<long>();
                 var cartList = dbContext.ShoppingCartItems.Where(i => i.CustomerId == customerId &&
                            i.ShoppingCartTypeId == typeId &&
-                           i.Product.Published == true).WhereIf(() => typeId == (int)eShoppingCartType.ShoppingCart, x => x.Product.StockQuantity > 0).AsEnumerable().Select(cart => ShippingCartProvider.Fill_ShoppingCartEntity(dbContext, cart, languageId, customerId, cartListProducts, wishListProducts)).ToList();
+                           i.Product.Published == true).WhereIf(() => typeId == (int)ShoppingCartType.ShoppingCart, x => x.Product.StockQuantity > 0).AsEnumerable().Select(cart => ShippingCartProvider.Fill_ShoppingCartEntity(dbContext, cart, languageId, customerId, cartListProducts, wishListProducts)).ToList();
                 return cartList;
             }
         }

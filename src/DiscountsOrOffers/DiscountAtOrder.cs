@@ -57,10 +57,10 @@ namespace AlriLio.DiscountsOrOffers
             using (BGEntities dbContext = new BGEntities())
             {
                 var discounts = GetDiscounts(dbContext);
-                var shoppingCartItems = AlriLio.BL.ShoppingCart_BL.GetShoppingCart(customerId, storeId: 1, languageId: 1);
+                var shoppingCartItems = AlriLio.BL.ShoppingCart_BL.GetShoppingCart(customerId, typeId: 1, languageId: 1);
                 // Undiscounted cart total; every candidate discount is computed from this same
                 // base.
-                decimal totalshippingCartAmount = TotalCartItemPrice(discount: null, shoppingCartItem: shoppingCartItems);
+                decimal totalshippingCartAmount = TotalCartItemPrice(discount: null, shoppingCart: shoppingCartItems);
 
                 discounts.ForEach(d =>
                 {
@@ -95,6 +95,14 @@ namespace AlriLio.DiscountsOrOffers
                 // No qualifying discount gives null.
                 return null;
             }
+        }
+
+        /// <summary>
+        /// An order discount carries no note.
+        /// </summary>
+        internal override string AnotherNote(long id, BGEntities dbContext)
+        {
+            return string.Empty;
         }
     }
 }

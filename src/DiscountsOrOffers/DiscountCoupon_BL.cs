@@ -373,7 +373,7 @@ namespace AlriLio.DiscountsOrOffers
                         break;
                     case (int)DiscountsEnum.ASSIGNED_TO_PRODUCT_IN_CART:
 
-                        var cartItiems = BL.ShoppingCart_BL.GetShoppingCart(customerId, (int)EF.ShoppingCartTypeEnum.ShoppingCart, (int)LanguagesEnum.English);
+                        var cartItiems = BL.ShoppingCart_BL.GetShoppingCart(customerId, (int)EF.ShoppingCartType.ShoppingCart, (int)LanguagesEnum.English);
 
                         foreach (var cart in cartItiems)
                         {
@@ -437,7 +437,7 @@ namespace AlriLio.DiscountsOrOffers
                             }
                         }
 
-                        var cartItiems = BL.ShoppingCart_BL.GetShoppingCart(customerId, (int)EF.ShoppingCartTypeEnum.ShoppingCart, (int)LanguagesEnum.English);
+                        var cartItiems = BL.ShoppingCart_BL.GetShoppingCart(customerId, (int)EF.ShoppingCartType.ShoppingCart, (int)LanguagesEnum.English);
 
                         cartItiems.ForEach(cart =>
                         {

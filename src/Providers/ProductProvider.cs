@@ -22,7 +22,7 @@ namespace AlriLio.Providers
         /// SpecificationID are read with .Value, so a null in any of them throws. The brand must
         /// have at least one language row, or BrandName throws.
         /// </summary>
-        internal static C_Product Fill_ProductEntity(LannoRix dbContext, EF.Product product, int languageId, int customerId, List<int> wishListProducts, List<int> cartListProducts)
+        internal static C_Product Fill_ProductEntity(BGEntities dbContext, EF.Product product, int languageId, int customerId, List<int> wishListProducts, List<int> cartListProducts)
         {
             #region "patch up NULL objects"
             if (product == null)
@@ -172,7 +172,7 @@ namespace AlriLio.Providers
         /// has no null check, so a null product throws. The language row is queried through
         /// dbContext instead of the loaded navigation collection.
         /// </summary>
-        internal static C_ProductList Fill_ProductEntity_List(LannoRix dbContext, EF.Product product, int languageId, int customerId, List<int> wishListProducts, List<int> cartListProducts)
+        internal static C_ProductList Fill_ProductEntity_List(BGEntities dbContext, EF.Product product, int languageId, int customerId, List<int> wishListProducts, List<int> cartListProducts)
         {
             //Get the Updated Price after discount
             DiscountAtProductModel applyDiscount = new AlriLio.DiscountsOrOffers.DiscountAtProduct(customerId, new List<string>(), product.Id).CalculateDiscount();

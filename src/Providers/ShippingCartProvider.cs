@@ -16,7 +16,7 @@ namespace AlriLio.Providers
         /// Builds one cart line from a cart row and its product. cart.Product must be loaded. A
         /// null Price, OldPrice, StockQuantity or MarkAsNew throws.
         /// </summary>
-        internal static C_Customer_ShoppingCartItem Fill_ShoppingCartEntity(LannoRix dbContext, ShoppingCartItem cart, int languageId, int customerId, List<long> cartListProducts, List<long> wishListProducts)
+        internal static C_Customer_ShoppingCartItem Fill_ShoppingCartEntity(BGEntities dbContext, ShoppingCartItem cart, int languageId, int customerId, List<long> cartListProducts, List<long> wishListProducts)
         {
             #region "standard attribute item"
             C_Customer_ShoppingCartItem item = new C_Customer_ShoppingCartItem

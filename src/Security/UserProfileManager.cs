@@ -1,5 +1,4 @@
 using AlriLio.EF;
-using AlriLio.Common;
 using System;
 using System.Linq;
 using System.Web;
