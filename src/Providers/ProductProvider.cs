@@ -128,7 +128,7 @@ namespace AlriLio.Providers
                             SpecificationTypeID = ps.AttributeTypeId,
                             SpecificationOptionID = ps.SpecificationAttributeOptionId != null ? (long?)(ps.SpecificationAttributeOptionId) : null,
                             SpecificationOptionName = ps.SpecificationAttribute != null ? ps.SpecificationAttribute.SpecificationAttributeOptions
-                                            .Where(w => w.SpecificationAttributeId == ps.Id)
+                                            .Where(w => w.SpecificationAttributeId == ps.SpecificationID)
                                             .ToList()
                                             .OrderByDescending(o => o)
                                             .Select(x => x.Name).FirstOrDefault() : "",
@@ -137,7 +137,7 @@ namespace AlriLio.Providers
                             ProductSpecificationDisplayOrder = ps.DisplayOrder,
                             ProductSpecificationShowOnProductPage = ps.ShowOnProductPage,
                             SpecificationName = ps.SpecificationAttribute.SpecificationAttributeLanguages
-                                           .Where(x => x.SpecificationAttributeID == ps.Id)
+                                           .Where(x => x.SpecificationAttributeID == ps.SpecificationID)
                                            .ToList()
                                            .OrderByDescending(o => o.LanguageID == languageId)
                                            .ThenBy(o => o)
