@@ -102,12 +102,12 @@ namespace AlriLio.DiscountsOrOffers
                     var cart = shoppingCart.SingleOrDefault(i => i.CartItemUID == x.cartItemId);
                     cart.productDiscountJSON.RemoveAll(d => d.discountId == x.discountId);
                     ShoppingCartItem shopItem = dbContext.ShoppingCartItems.Find(cart.CartItemUID);
-                    // Entries are merged from the stored JSON and the in-memory list. This
-                    // discount's old records are first removed from both, so the new entry
-                    // replaces them rather than duplicating.
+                    // Entries are merged from the stored JSON and the in-memory list, each discount
+                    // once. This discount's old records are first removed from both, so the new
+                    // entry replaces them rather than duplicating.
                     List<DiscountAtProductModel> currentDiscountList = JsonConvert.DeserializeObject<List<DiscountAtProductModel>>(shopItem.ProductDiscountJSON);
                     currentDiscountList.RemoveAll(d => d.discountId == x.discountId);
-                    cart.productDiscountJSON.AddRange(currentDiscountList);
+                    cart.productDiscountJSON.AddRange(currentDiscountList.Where(d => !cart.productDiscountJSON.Exists(c => c.discountId == d.discountId)));
                     // When the item already has other discount entries, a copy is added with its
                     // cart item id taken from the cart and a fixed anotherNote. Otherwise the
                     // computed entry is added as it is.
