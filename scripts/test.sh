@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
-# Builds the library and the tests and runs them under Mono; ends with "N passed, N failed".
+# Builds the library and the tests and runs them under Mono against the database alrilio_tests;
+# ends with "N passed, N failed".
 set -u
 cd "$(dirname "$0")/.."
-[ -f src/App_Data/schema.sql ] && { bash scripts/db.sh || exit 1; }
+bash scripts/db.sh alrilio_tests || { echo "0 passed, 1 failed"; exit 1; }
 log=$(mktemp)
 dotnet test tests/AlriLio.Tests 2>&1 | tee "$log"
 status=${PIPESTATUS[0]}

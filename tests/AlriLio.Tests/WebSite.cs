@@ -9,7 +9,8 @@ namespace AlriLio.Tests
 {
     /// <summary>
     /// A real ASP.NET application over a copy of the site (src/'s Web.config and mail templates,
-    /// with this test's output as bin/), where code runs inside a request.
+    /// with this test's output as bin/), where code runs inside a request. Its database is the
+    /// tests' one.
     /// </summary>
     public sealed class WebSite : IDisposable
     {
@@ -31,7 +32,7 @@ namespace AlriLio.Tests
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 File.Copy(file, Path.Combine(Folder, "bin", Path.GetFileName(file)));
             string config = File.ReadAllText(Path.Combine(source, "Web.config"));
-            config = Regex.Replace(config, "key=\"OutPort\" value=\"\\d+\"", "key=\"OutPort\" value=\"" + Mail.Port + "\"");
+            config = Regex.Replace(config, "key=\"OutPort\" value=\"\\d+\"", "key=\"OutPort\" value=\"" + Mail.Port + "\"").Replace("Database=alrilio;", "Database=alrilio_tests;");
             File.WriteAllText(Path.Combine(Folder, "Web.config"), config);
             host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", Folder);
         }
