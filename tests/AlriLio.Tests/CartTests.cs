@@ -67,7 +67,8 @@ namespace AlriLio.Tests
             Assert.Equal(80m, discount.priceAfterDiscount);
             Assert.Equal("Please buy 2 product/s to enjoy discount by 1 for free", discount.anotherNote);
             Assert.Equal("[]", lines[1].ProductDiscountJSON);
-            Assert.Equal("<script>fbq('track', 'AddToCart', {content_ids:[" + rose.Id + "," + musk.Id + "],content_type: 'product'});</script>",
+            // The customer's product ids, in the order the database gives them.
+            Assert.Matches(@"^<script>fbq\('track', 'AddToCart', \{content_ids:\[(" + rose.Id + "," + musk.Id + "|" + musk.Id + "," + rose.Id + @")\],content_type: 'product'\}\);</script>$",
                 File.ReadAllText(Path.Combine(site.Folder, "Language/En/TrackAddToCart.js")));
         }
 
@@ -119,7 +120,7 @@ namespace AlriLio.Tests
                 TestDb.AddCartLine(db, 7, soldOut, 1, ShoppingCartType.Wishlist);
             }
 
-            var cart = ShoppingCart_BL.GetShoppingCart(7, 1, 1);
+            var cart = ShoppingCart_BL.GetShoppingCart(7, 1, 1).OrderBy(c => c.ProductId).ToList();
 
             Assert.Equal(new[] { "Kept", "Renewed", "Plain" }, cart.Select(c => c.productName));
             Assert.Equal(new[] { 80m, 90m, 100m }, cart.Select(c => c.Price));

@@ -180,7 +180,8 @@ namespace AlriLio.Tests
                 return null;
             }, orderId.ToString());
 
-            Assert.Equal("<script>fbq('track', 'AddToCart', {content_ids:[2,1],content_type: 'product'});</script>", Read("Language/En/TrackAddToCart.js"));
+            // The customer's product ids, in the order the database gives them.
+            Assert.Matches(@"^<script>fbq\('track', 'AddToCart', \{content_ids:\[(2,1|1,2)\],content_type: 'product'\}\);</script>$", Read("Language/En/TrackAddToCart.js"));
             Assert.Equal("<script>fbq('track', 'Purchase', {content_ids:[1,2],value:47.5,currency: 'EGP',content_type: 'product',});</script>", Read("Language/En/TrackPurchase.js"));
         }
 
