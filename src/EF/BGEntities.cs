@@ -67,7 +67,7 @@ namespace AlriLio.EF
             modelBuilder.Entity<ReferenceLanguage>().HasKey(x => new { x.ReferenceID, x.LanguageID });
             modelBuilder.Entity<WPM_Pages>().HasKey(x => x.Wpm_PageUID);
             modelBuilder.Entity<WPM_Archives>().HasKey(x => x.ArchivesUID);
-            modelBuilder.Entity<V_Customers>().HasKey(x => x.Id).Property(x => x.Id).HasDatabaseGeneratedOption(System.ComponentModel.DataAnnotations.Schema.DatabaseGeneratedOption.None);
+            modelBuilder.Entity<V_Customers>().HasKey(x => x.Id);
             modelBuilder.Entity<V_RolePermissionRecord>().HasKey(x => new { x.CustomerRole_Id, x.PermissionRecord_Id });
             #endregion
 
