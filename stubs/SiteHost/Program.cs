@@ -62,13 +62,22 @@ namespace AlriLio.SiteHost
     internal class Request : SimpleWorkerRequest
     {
         private readonly HttpListenerContext context;
+        private readonly string path;
 
         public Request(HttpListenerContext context)
             : base(context.Request.Url.AbsolutePath.TrimStart('/'), context.Request.Url.Query.TrimStart('?'), TextWriter.Null)
         {
             this.context = context;
+            path = context.Request.Url.AbsolutePath;
+            if (path.EndsWith("/")) path += "Default.aspx";
         }
 
+        // The request's own path in any folder of the site (a folder's is its Default.aspx):
+        // SimpleWorkerRequest alone takes all that follows a page's first '/' for path info.
+        public override string GetUriPath() { return path; }
+        public override string GetFilePath() { return path; }
+        public override string GetPathInfo() { return ""; }
+        public override string GetFilePathTranslated() { return Path.Combine(GetAppPathTranslated(), path.Substring(1)); }
         public override string GetHttpVerbName() { return context.Request.HttpMethod; }
         public override string GetRawUrl() { return context.Request.RawUrl; }
         public override string GetServerName() { return context.Request.Url.Host; }
@@ -93,7 +102,7 @@ namespace AlriLio.SiteHost
         {
             if (name == "Content-Length") return;
             if (name == "Content-Type") context.Response.ContentType = value;
-            else context.Response.AddHeader(name, value);
+            else context.Response.Headers.Add(name, value);
         }
 
         public override void SendResponseFromMemory(byte[] data, int length) { context.Response.OutputStream.Write(data, 0, length); }
