@@ -14,7 +14,8 @@ namespace AlriLio.BL
     {
         /// <summary>
         /// Returns the SaveChanges count on success and -1 on any exception or unknown cart type.
-        /// Wishlist repeats return 1 without touching the row.
+        /// Wishlist repeats return 1 without touching the row. A failed tracking script write
+        /// does not undo or fail the add.
         /// </summary>
         public static int AddToShopingCart(int UserId, int CartTypeID, int ProductID, int Quantity, string Attributes)
         {
@@ -22,10 +23,9 @@ namespace AlriLio.BL
             {
                 try
                 {
-                    // A line is matched by product, customer and exact attributes JSON string
-                    // only, not by cart type, so a wishlist row can be found for a cart add and
-                    // the reverse.
-                    ShoppingCartItem CartItem = db.ShoppingCartItems.Where(x => x.ProductId == ProductID && x.CustomerId == UserId && x.AttributesJSON == Attributes).FirstOrDefault();
+                    // A line is matched by product, customer, cart type and exact attributes JSON
+                    // string, so a wishlist row and a cart row of one product stay apart.
+                    ShoppingCartItem CartItem = db.ShoppingCartItems.Where(x => x.ProductId == ProductID && x.CustomerId == UserId && x.ShoppingCartTypeId == CartTypeID && x.AttributesJSON == Attributes).FirstOrDefault();
                     if (CartItem == null)
                     {
                         #region discount
@@ -64,7 +64,7 @@ namespace AlriLio.BL
                         db.ShoppingCartItems.Add(c);
                         // Saved before the offer pass so the new line is included in the
                         // customer's cart query below.
-                        db.SaveChanges();
+                        int saved = db.SaveChanges();
 
                         DiscountBuyNGetNfree discountBuyNGetNfree = new DiscountBuyNGetNfree(UserId, new List<string>());
                         // Every line of the customer is rechecked, not just the new one, so a line
@@ -102,10 +102,10 @@ namespace AlriLio.BL
                         #region Track Customer adding to Cart
                         // Runs after all saves so the tracking script lists the final cart
                         // contents.
-                        Marketing_BL.AddToCart_Track(UserId);
+                        try { Marketing_BL.AddToCart_Track(UserId); } catch (Exception) { }
                         #endregion
                         #endregion
-                        return db.SaveChanges();
+                        return saved + db.SaveChanges();
                     }
                     else
                     {
@@ -115,15 +115,16 @@ namespace AlriLio.BL
                             case (int)ShoppingCartType.Wishlist:
                                 return 1;
                             case (int)ShoppingCartType.ShoppingCart:
-                                #region Track Customer adding to Cart
-                                Marketing_BL.AddToCart_Track(UserId);
-                                #endregion
                                 // Adding to an existing line only sums quantities. The
                                 // buy-N-get-N-free check is not rerun here.
                                 CartItem.Quantity = CartItem.Quantity + Quantity;
                                 CartItem.UpdatedOnUtc = DateTime.UtcNow;
+                                int updated = db.SaveChanges();
+                                #region Track Customer adding to Cart
+                                try { Marketing_BL.AddToCart_Track(UserId); } catch (Exception) { }
+                                #endregion
 
-                                return db.SaveChanges();
+                                return updated;
 
                             default: return -1;
                         }

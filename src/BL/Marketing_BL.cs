@@ -12,8 +12,8 @@ namespace AlriLio.BL
     {
         #region Track Customer adding to Cart
         /// <summary>
-        /// Rewrites the shared AddToCart script with all product ids of this customer. Each call
-        /// overwrites the file, so it reflects only the latest customer to change a cart.
+        /// Rewrites the shared AddToCart script with the product ids in this customer's cart. Each
+        /// call overwrites the file, so it reflects only the latest customer to change a cart.
         /// </summary>
         public static void AddToCart_Track(int CustomerId)
         {
@@ -28,7 +28,7 @@ namespace AlriLio.BL
 
                 #region Create File
                 // HttpContext.Current must be set. Outside a web request MapPath throws, and the
-                // caller then returns -1.
+                // caller's cart add stands without the script.
                 CreateFile(
                        "<script>" +
                        "fbq('track', 'AddToCart', {" +
@@ -56,9 +56,9 @@ namespace AlriLio.BL
             using (BGEntities db = new BGEntities())
             {
                 var ProductIds = "";
-                // All cart types are read here, so wishlist products appear in the AddToCart ids
-                // too.
-                var _ShoppingCart = db.ShoppingCartItems.Where(d => d.CustomerId == CustomerId).ToList();
+                // Only the shopping cart is read, so wishlist products stay out of the AddToCart
+                // ids.
+                var _ShoppingCart = db.ShoppingCartItems.Where(d => d.CustomerId == CustomerId && d.ShoppingCartTypeId == (int)ShoppingCartType.ShoppingCart).ToList();
                 ArrayList productIdsList = new ArrayList();
                 foreach (var item in _ShoppingCart)
                 {
@@ -145,15 +145,20 @@ namespace AlriLio.BL
         #endregion
 
         #region CreateFile()
+        private static readonly object createFileLock = new object();
+
         public static void CreateFile(String txt, String strFileName)
         {
-            // Passing false overwrites the file. Concurrent requests writing the same path can
-            // fail with an IO exception.
-            using (StreamWriter outfile = new StreamWriter(strFileName, false))
+            // Passing false overwrites the file. Requests that write at the same time take turns,
+            // so their writes do not collide.
+            lock (createFileLock)
             {
-                outfile.Write(txt);
-                outfile.Close();
-                outfile.Dispose();
+                using (StreamWriter outfile = new StreamWriter(strFileName, false))
+                {
+                    outfile.Write(txt);
+                    outfile.Close();
+                    outfile.Dispose();
+                }
             }
         }
         #endregion

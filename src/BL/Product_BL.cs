@@ -32,10 +32,10 @@ namespace AlriLio.BL
                 #endregion
 
                 // Only the first category mapping of the product is used. If the product is
-                // missing, unpublished or deleted, product is null and the next line throws.
+                // missing, unpublished or deleted, product is null and so is the result.
                 var product = dbContext.Product_Category_Mapping.FirstOrDefault(p => p.Product.Id == ProductUID && p.Product.Published == true && p.Product.Deleted == false);
 
-                return ProductProvider.Fill_ProductEntity(dbContext, product.Product, LanguageID, CustomerID, wishListProducts, cartListProducts);
+                return ProductProvider.Fill_ProductEntity(dbContext, product != null ? product.Product : null, LanguageID, CustomerID, wishListProducts, cartListProducts);
 
             }
         }
@@ -60,10 +60,10 @@ namespace AlriLio.BL
                 #endregion
 
                 // A CategoryID of zero or less skips the category filter and lists every published
-                // product. ToList() ends the database query, so filling entities and sorting by
-                // DisplayOrder happen in memory.
+                // product, once however many categories it is in. ToList() ends the database
+                // query, so filling entities and sorting by DisplayOrder happen in memory.
                 return dbContext.Product_Category_Mapping.Where(w => w.Product.Published == true && w.Product.Deleted == false)
-                    .WhereIf(() => CategoryID > 0, x => x.Category.Id == CategoryID).ToList().Select(s => ProductProvider.Fill_ProductEntity_List(dbContext, s.Product, LanguageID, CustomerID, wishListProducts, cartListProducts))
+                    .WhereIf(() => CategoryID > 0, x => x.Category.Id == CategoryID).ToList().Select(s => s.Product).Distinct().Select(s => ProductProvider.Fill_ProductEntity_List(dbContext, s, LanguageID, CustomerID, wishListProducts, cartListProducts))
                     .OrderBy(o => o.DisplayOrder).ToList();
             }
         }
@@ -84,10 +84,10 @@ namespace AlriLio.BL
                 }
                 #endregion
 
-                // One entry is built per category mapping, so a product in two categories appears
-                // twice in the result.
+                // One entry is built per product, so a product in two categories appears once in
+                // the result.
                 return dbContext.Product_Category_Mapping.Where(w => w.Product.Published == true && w.Product.Deleted == false).ToList()
-                    .Select(s => ProductProvider.Fill_ProductEntity_List(dbContext, s.Product, LanguageID, CustomerID, wishListProducts, cartListProducts))
+                    .Select(s => s.Product).Distinct().Select(s => ProductProvider.Fill_ProductEntity_List(dbContext, s, LanguageID, CustomerID, wishListProducts, cartListProducts))
                     .OrderBy(o => o.DisplayOrder).ToList();
             }
         }
@@ -116,12 +116,12 @@ namespace AlriLio.BL
                 var ProdRelated = dbContext.RelatedProducts.Where(pc => pc.ProductId1 == ProductID).Select(pc => pc.ProductId2).ToList();
 
                 // The published and deleted filter runs in memory after loading every mapping for
-                // the related ids, and Take(10) counts mapping rows, so a product listed in
-                // several categories can fill more than one of the ten slots.
+                // the related ids, and Take(10) counts products, so a product listed in several
+                // categories fills one of the ten slots.
                 return dbContext.Product_Category_Mapping.Where(x => ProdRelated.Contains(x.ProductId)).ToList()
-                    .Where(w => w.Product.Published && !w.Product.Deleted).ToList()
+                    .Where(w => w.Product.Published && !w.Product.Deleted).Select(w => w.Product).Distinct().ToList()
                     .Take(10)
-                    .Select(p => ProductProvider.Fill_ProductEntity_List(dbContext, p.Product, LanguageID, customerId, wishListProducts, cartListProducts))
+                    .Select(p => ProductProvider.Fill_ProductEntity_List(dbContext, p, LanguageID, customerId, wishListProducts, cartListProducts))
                     .ToList();
             }
         }

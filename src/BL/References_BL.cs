@@ -83,12 +83,12 @@ namespace AlriLio.BL
         {
             using (var dbContext = new BGEntities())
             {
-                // The cast of MediaID to int assumes every active child has a media id set.
+                // A child without a media id gets MediaID 0.
                 var ReferencesList = dbContext.References.Where(pa => pa.ParentID == ParentID && pa.IsActive == true).Select(pa => new C_References
                 {
                     ReferenceUID = pa.ReferenceUID,
                     ParentID = pa.ParentID,
-                    MediaID = (int)pa.MediaID,
+                    MediaID = pa.MediaID ?? 0,
                     TableID = pa.TableID,
                     TableName = pa.TableName,
                     Title = pa.ReferenceLanguages.OrderByDescending(o => o.LanguageID == languageId).ThenBy(o => o).Select(x => x.Title).FirstOrDefault(),
@@ -110,7 +110,7 @@ namespace AlriLio.BL
                 {
                     ReferenceUID = pa.ReferenceUID,
                     ParentID = pa.ParentID,
-                    MediaID = (int)pa.MediaID,
+                    MediaID = pa.MediaID ?? 0,
                     TableID = pa.TableID,
                     TableName = pa.TableName,
                     Title = pa.ReferenceLanguages.OrderByDescending(o => o.LanguageID == languageId).ThenBy(o => o).Select(x => x.Title).FirstOrDefault(),

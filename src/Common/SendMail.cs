@@ -219,6 +219,11 @@ namespace Common
 
                 return false;
             }
+            finally
+            {
+                // Releases the attachments' files.
+                message.Dispose();
+            }
 
         }
     }

@@ -17,9 +17,10 @@ namespace AlriLio.Controllers
     public class BelvaNorFrontContext
     {
         /// <summary>
-        /// One static context shared by every request and thread for language and text lookups.
+        /// The context for language and text lookups, one for each instance, so a request (or a
+        /// thread outside requests) never shares it.
         /// </summary>
-        private static AlriLio.EF.BGEntities _BelvaNorEntities = new AlriLio.EF.BGEntities();
+        private AlriLio.EF.BGEntities _BelvaNorEntities = new AlriLio.EF.BGEntities();
         /// <summary>
         /// Public and mutable; nothing shown reads it.
         /// </summary>
@@ -137,19 +138,19 @@ namespace AlriLio.Controllers
                     return this._workingLanguage;
 
                 String sess_Language = GetCurrentSession();
-                // A cookie value that is not a number throws FormatException here.
-                int lang_id = String.IsNullOrEmpty(sess_Language) ? 0 : Convert.ToInt32(sess_Language);
+                // A cookie value that is not a number reads as 0, which matches no language.
+                int lang_id;
+                int.TryParse(sess_Language, out lang_id);
 
                 if (!String.IsNullOrEmpty(sess_Language))
                 {
-                    // An id with no matching row leaves the language null, and the lookup is
-                    // repeated on the next read.
                     this._workingLanguage = _BelvaNorEntities.Languages.Where(x => x.LangUID == lang_id).FirstOrDefault();
                 }
-                else
+                if (this._workingLanguage == null)
                 {
 
-                    // Without a cookie the language with LangUID 1 is used.
+                    // Without a cookie, or when it names no language, the language with LangUID 1
+                    // is used.
                     this._workingLanguage = _BelvaNorEntities.Languages.Where(x => x.LangUID == 1).FirstOrDefault();
 
                 }
@@ -157,8 +158,8 @@ namespace AlriLio.Controllers
                 return this._workingLanguage;
             }
 
-            // The setter only writes the cookie and does not update the cached value, so the
-            // getter keeps returning the old language for the rest of this request.
+            // The setter writes the cookie and the cached value, so the rest of this request
+            // uses the new language too.
             set
             {
 
@@ -166,6 +167,7 @@ namespace AlriLio.Controllers
                     return;
 
                 CreateNewLanguageSession(value.LangUID);
+                this._workingLanguage = value;
 
             }
         }
@@ -193,7 +195,7 @@ namespace AlriLio.Controllers
 
             // Reading the current WorkingLanguage throws NullReferenceException when no language
             // row was found.
-            LocaleStringResource Localevalue = _BelvaNorEntities.LocaleStringResources.Where(x => x.ResourceName == ResourceName && x.LanguageId == BelvaNorFrontContext.Current.WorkingLanguage.LangUID).FirstOrDefault();
+            LocaleStringResource Localevalue = BelvaNorFrontContext.Current._BelvaNorEntities.LocaleStringResources.Where(x => x.ResourceName == ResourceName && x.LanguageId == BelvaNorFrontContext.Current.WorkingLanguage.LangUID).FirstOrDefault();
 
             // A missing translation falls back to the resource name itself, so pages show the key
             // rather than an empty text.

@@ -94,8 +94,7 @@ namespace AlriLio.DiscountsOrOffers
             var getProductOfDiscountBNGF = new DiscountBuyNGetNfree(customerId, couponCodes);
             var data = getProductOfDiscountBNGF.GetDiscounts(dbContext);
             var notes = string.Empty;
-            // Only the first buy-N-get-N-free discount is checked: the loop returns on its first
-            // pass whether or not that discount covers the product.
+            // The first buy-N-get-N-free discount that covers the product gives the note.
             foreach (var discount in data)
             {
                 if (discount.Discount_AppliedToProducts.Any(x => x.Product_Id == id))
@@ -104,7 +103,6 @@ namespace AlriLio.DiscountsOrOffers
                     var buYnGetNfree = discount.Discount_ByNgetN_List.SingleOrDefault();
                     return buYnGetNfree != null ? $"Please buy {buYnGetNfree.BuyN} product/s to enjoy discount by {buYnGetNfree.GetNfree} for free" : string.Empty;
                 }
-                else return string.Empty;
             }
             return string.Empty;
         }
@@ -121,10 +119,9 @@ namespace AlriLio.DiscountsOrOffers
                 {
                     isFirstApply = !dbContext.Orders.Any(x => x.CustomerId == customerId);
                 }
-                // A discount marked not-for-items-with-an-old-price is skipped only when it is
-                // also a first-order discount the customer still qualifies for; otherwise it
-                // applies even if the product has an old price.
-                if (d.NotApplayToProductHaveOldPrice && product.OldPrice > 0 && d.IsFirstOrder && isFirstApply)
+                // A discount marked not-for-items-with-an-old-price is skipped when the product
+                // has an old price.
+                if (d.NotApplayToProductHaveOldPrice && product.OldPrice > 0)
                 {
                     return;
                 }
@@ -171,7 +168,7 @@ namespace AlriLio.DiscountsOrOffers
                     foreach (var cart in shoppingCartProduct)
                     {
                         var product = dbContext.Products.Find(cart.ProductId);
-                        if (d.NotApplayToProductHaveOldPrice && product.OldPrice > 0 && d.IsFirstOrder && isFirstApply)
+                        if (d.NotApplayToProductHaveOldPrice && product.OldPrice > 0)
                         {
                             continue;
                         }

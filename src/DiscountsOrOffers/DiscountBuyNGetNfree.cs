@@ -76,10 +76,11 @@ namespace AlriLio.DiscountsOrOffers
                 {
                     if (discount.Active)
                     {
-                        // This variable is overwritten for each active discount, so the productIds
-                        // returned below hold only the products of the last active discount.
-                        productIdsInDiscount = dbContext.Discount_AppliedToProducts.Where(pDis => pDis.Discount_Id == discount.DiscountUID).Select(s => s.Product_Id).ToList();
-                        _discount.AddRange(SetDiscountAtProductFreeN_InCart(dbContext, discount, shoppingCart, productIdsInDiscount));
+                        // The productIds returned below gather the products of every active
+                        // discount.
+                        var discountProductIds = dbContext.Discount_AppliedToProducts.Where(pDis => pDis.Discount_Id == discount.DiscountUID).Select(s => s.Product_Id).ToList();
+                        productIdsInDiscount.AddRange(discountProductIds);
+                        _discount.AddRange(SetDiscountAtProductFreeN_InCart(dbContext, discount, shoppingCart, discountProductIds));
                     }
                     else
                     {
@@ -100,13 +101,11 @@ namespace AlriLio.DiscountsOrOffers
                 _discount.Where(x => x.discountValue > 0).ToList().ForEach(x =>
                 {
                     var cart = shoppingCart.SingleOrDefault(i => i.CartItemUID == x.cartItemId);
-                    cart.productDiscountJSON.RemoveAll(d => d.discountId == x.discountId);
                     ShoppingCartItem shopItem = dbContext.ShoppingCartItems.Find(cart.CartItemUID);
                     // Entries are merged from the stored JSON and the in-memory list, each discount
-                    // once. This discount's old records are first removed from both, so the new
-                    // entry replaces them rather than duplicating.
+                    // once. This discount's records of earlier runs were removed from both before
+                    // the groups were cut, so each free unit of this run keeps its own entry.
                     List<DiscountAtProductModel> currentDiscountList = JsonConvert.DeserializeObject<List<DiscountAtProductModel>>(shopItem.ProductDiscountJSON);
-                    currentDiscountList.RemoveAll(d => d.discountId == x.discountId);
                     cart.productDiscountJSON.AddRange(currentDiscountList.Where(d => !cart.productDiscountJSON.Exists(c => c.discountId == d.discountId)));
                     // When the item already has other discount entries, a copy is added with its
                     // cart item id taken from the cart and a fixed anotherNote. Otherwise the
@@ -268,11 +267,10 @@ namespace AlriLio.DiscountsOrOffers
                 }
 
 
-                List<TempShoppingCart> tempContainer = breakShoppingCart(shoppingCart);
+                List<TempShoppingCart> tempContainer = breakShoppingCart(shoppingCart).Where(c => productIdsInDiscount.Contains(c.productId)).ToList();
 
                 // The group walk runs only when at least BuyN units belong to products on the
-                // discount. The groups themselves are cut from all units, whether or not their
-                // products are on it.
+                // discount. The groups are cut from those units alone.
                 if (tempContainer.Count(c => productIdsInDiscount.Contains(c.productId)) >= byNgetN.BuyN)
                 {
                     // Only complete groups of BuyN + GetNfree units are walked; a trailing partial
@@ -292,9 +290,11 @@ namespace AlriLio.DiscountsOrOffers
                             var itemFree = cartItemsGetNfree[j];
                             var itemDiscount = itemFree.productDiscountJSON.Where(x => x.discountId != discount.DiscountUID);
                             // The free unit is discounted from the price left by its other
-                            // discounts. When those discounts sum to zero or less, or there are
-                            // none, the list price is used instead.
-                            var totalPriceAfterDiscont = itemDiscount.Sum(x => x.priceAfterDiscount) <= 0 ? itemFree.price : itemDiscount.Sum(x => x.priceAfterDiscount);
+                            // discounts: the lowest price after discount of each type, added up
+                            // over the types. When that is zero or less, or there are none, the
+                            // list price is used instead.
+                            var pricesLeft = itemDiscount.GroupBy(x => x.discountTypeId).Sum(g => g.Min(x => x.priceAfterDiscount));
+                            var totalPriceAfterDiscont = pricesLeft <= 0 ? itemFree.price : pricesLeft;
                             var _discountVlaue = DiscountValue(discount, totalPriceAfterDiscont);
                             _discount.Add(new DiscountAtProductModel()
                             {

@@ -174,6 +174,21 @@ namespace AlriLio.DiscountsOrOffers
                                 usedCount = customerCoupons.Where(x => x.IsUsed).Count();
                                 notUsedCount = customerCoupons.Where(x => !x.IsUsed).Count();
 
+                                // A customer who has used the coupon once is refused.
+                                if (usedCount > 0)
+                                {
+                                    if (languageId == (int)LanguagesEnum.Arabic)
+                                    {
+                                        outDic.Add(409, THIS_COUPON_CODE_ALREADY_USED_Ar);
+                                    }
+                                    else
+                                    {
+                                        outDic.Add(409, THIS_COUPON_CODE_ALREADY_USED_En);
+                                    }
+
+                                    return outDic;
+                                }
+
                                 // A pending (unused) row is only added when the customer has none
                                 // for this discount, so adding the same code twice does not
                                 // duplicate it.
@@ -457,10 +472,10 @@ namespace AlriLio.DiscountsOrOffers
                                     calculatedProductDiscount = new DiscountAtProduct(customerId, new List<string>(), productId);
 
                                     var productDiscountRes = new { xProduct = calculatedProductDiscount.CalculateDiscount() };
-                                    // The recomputed discount is only added back when other
-                                    // entries remain on the item. If the removed coupon was the
-                                    // only entry, the item is saved with an empty list.
-                                    if (productDiscountRes.xProduct != null && cart.productDiscountJSON.Count > 0)
+                                    // The recomputed discount is added back unless the item
+                                    // already holds it, also when the removed coupon was the
+                                    // only entry.
+                                    if (productDiscountRes.xProduct != null && !cart.productDiscountJSON.Exists(x => x.discountId == productDiscountRes.xProduct.discountId))
                                     {
                                         cart.productDiscountJSON.Add(productDiscountRes.xProduct);
                                         // As when adding, only the lowest priceAfterDiscount per

@@ -118,13 +118,14 @@ namespace AlriLio.DiscountsOrOffers
                     if (discount != null)
                         cartItemDiscountList = cart.productDiscountJSON.Where(x => x.discountId != discount.DiscountUID).ToList();
 
-                    // The prices after discount of all remaining entries are added together, not
-                    // chosen from; if that sum is zero or less, the catalogue price is used
-                    // instead.
-                    if (cartItemDiscountList.Sum(x => x.priceAfterDiscount) > 0)
+                    // The lowest price after discount of each type among the remaining entries
+                    // is taken, and those are added up over the types; if that is zero or less,
+                    // the catalogue price is used instead.
+                    var pricesLeft = cartItemDiscountList.GroupBy(x => x.discountTypeId).Sum(g => g.Min(x => x.priceAfterDiscount));
+                    if (pricesLeft > 0)
                     {
 
-                        totalshippingCartAmount += cart.Quantity * cartItemDiscountList.Sum(x => x.priceAfterDiscount);
+                        totalshippingCartAmount += cart.Quantity * pricesLeft;
                     }
                     else
                     {

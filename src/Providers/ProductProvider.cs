@@ -20,7 +20,8 @@ namespace AlriLio.Providers
         /// Builds the full product model. A null product gives null, but the wish-list and cart
         /// lists must not be null. Price, OldPrice, StockQuantity, MarkAsNew and each mapping's
         /// SpecificationID are read with .Value, so a null in any of them throws. The brand must
-        /// have at least one language row, or BrandName throws.
+        /// have at least one language row, or BrandName throws; its row in the requested language
+        /// comes first.
         /// </summary>
         internal static C_Product Fill_ProductEntity(BGEntities dbContext, EF.Product product, int languageId, int customerId, List<int> wishListProducts, List<int> cartListProducts)
         {
@@ -113,6 +114,7 @@ namespace AlriLio.Providers
                 ImageSizeGuideFullPath = product.ImageSizeGuideFullPath,
 
                 BrandName = product.Brand.BrandLanguages
+                .OrderByDescending(r => r.LanguageID == languageId)
                 .Select(r => r.BrandName)
                 .FirstOrDefault()
                 .ToString(),

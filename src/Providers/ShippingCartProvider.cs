@@ -59,13 +59,13 @@ namespace AlriLio.Providers
             item.IsFreeShipping = cart.Product.IsFreeShipping;
             item.IsDownloadable = cart.Product.IsDownload;
             #endregion
-            // With several stored discounts, Price becomes the sum of their priceAfterDiscount
-            // values, and OldPrice keeps the product price. For example, entries of 80 and 15 give
-            // Price 95.
+            // With several stored discounts, Price takes the lowest priceAfterDiscount of each
+            // discount type, added up over the types, and OldPrice keeps the product price. For
+            // example, product discount entries of 80 and 90 give Price 80.
             if (item.productDiscountJSON.Count > 0)
             {
                 item.OldPrice = item.Price;
-                item.Price = item.productDiscountJSON.Sum(x=>x.priceAfterDiscount);
+                item.Price = item.productDiscountJSON.GroupBy(x => x.discountTypeId).Sum(g => g.Min(x => x.priceAfterDiscount));
             }
             return item;
         }

@@ -35,7 +35,7 @@ namespace AlriLio.Security
                 var customer = dbBG.Customers.Where(u => u.Id == V_Customers.Id).FirstOrDefault();
                 up._isAuthenticated = true;
                 up._isAuthorized = true;
-                customer.LastLoginDateUtc = DateTime.Now;
+                customer.LastLoginDateUtc = DateTime.UtcNow;
                 dbBG.SaveChanges();
                 up._userEntity = V_Customers;
                 var UserRolePermissionRecord = dbBG.V_RolePermissionRecord.Where(u => u.CustomerRole_Id == V_Customers.CustomerRole_Id).ToList();
@@ -71,7 +71,7 @@ namespace AlriLio.Security
                 var customer = dbBG.Customers.Where(u => u.Id == V_Customers.Id).FirstOrDefault();
                 up._isAuthenticated = true;
                 up._isAuthorized = true;
-                customer.LastLoginDateUtc = DateTime.Now;
+                customer.LastLoginDateUtc = DateTime.UtcNow;
                 dbBG.SaveChanges();
                 up._userEntity = V_Customers;
                 var UserRolePermissionRecord = dbBG.V_RolePermissionRecord.Where(u => u.CustomerRole_Id == V_Customers.CustomerRole_Id).ToList();

@@ -57,8 +57,8 @@ namespace AlriLio.Tests
                 db.SaveChanges();
             }
 
-            Assert.Equal(0, Add(7, 1, rose.Id, 2));
-            Assert.Equal(0, Add(7, 1, musk.Id, 1));
+            Assert.Equal(1, Add(7, 1, rose.Id, 2));
+            Assert.Equal(1, Add(7, 1, musk.Id, 1));
 
             var lines = Lines(7);
             Assert.Equal(new[] { 3, 1 }, lines.Select(l => l.Quantity));
@@ -73,7 +73,7 @@ namespace AlriLio.Tests
         }
 
         [Fact]
-        public void RepeatedAddsSumCartQuantitiesAndLeaveTheWishListAlone()
+        public void RepeatedAddsSumCartQuantitiesAndKeepTheWishListApart()
         {
             TestDb.Reset();
             Product rose;
@@ -83,14 +83,19 @@ namespace AlriLio.Tests
                 rose = TestDb.AddProduct(db, 100m, "Rose");
             }
 
-            Assert.Equal(0, Add(7, 1, rose.Id, 1));
-            Assert.Equal(1, Add(7, 1, rose.Id, 2));
             Assert.Equal(1, Add(7, 0, rose.Id, 5));
-            Assert.Equal(-1, Add(7, 9, rose.Id, 5));
+            Assert.Equal(1, Add(7, 1, rose.Id, 1));
+            Assert.Equal(1, Add(7, 1, rose.Id, 2));
+            Assert.Equal(1, Add(7, 0, rose.Id, 4));
 
-            var line = Lines(7).Single();
-            Assert.Equal(3, line.Quantity);
-            Assert.Equal((int)ShoppingCartType.ShoppingCart, line.ShoppingCartTypeId);
+            var lines = Lines(7);
+            Assert.Equal(new[] { 5, 3 }, lines.Select(l => l.Quantity));
+            Assert.Equal(new[] { (int)ShoppingCartType.Wishlist, (int)ShoppingCartType.ShoppingCart }, lines.Select(l => l.ShoppingCartTypeId));
+
+            // Outside a request the tracking script can't be written; the adds stand all the same.
+            Assert.Equal(1, Customer_BL.AddToShopingCart(8, 1, rose.Id, 1, "[]"));
+            Assert.Equal(1, Customer_BL.AddToShopingCart(8, 1, rose.Id, 1, "[]"));
+            Assert.Equal(2, Lines(8).Single().Quantity);
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace AlriLio.Tests
                 var old = Coupon(db, "OLD", 2, 5m, DiscountsEnum.LIMITATION_WITH_CUSTOMER_ONETIME);
                 old.EndDate = DateTime.UtcNow.AddDays(-1);
                 db.Discount_CustomerCoupons.Add(new Discount_CustomerCoupons { DiscountId = once.DiscountUID, CustomerId = Dan, IsUsed = true });
+                db.Discount_CustomerCoupons.Add(new Discount_CustomerCoupons { DiscountId = order10.DiscountUID, CustomerId = Dan, IsUsed = true });
                 db.Discount_CustomerCoupons.Add(new Discount_CustomerCoupons { DiscountId = rose20.DiscountUID, CustomerId = Ann, IsUsed = true });
                 db.Discount_CustomerCoupons.Add(new Discount_CustomerCoupons { DiscountId = old.DiscountUID, CustomerId = Ann });
                 db.SaveChanges();
@@ -107,9 +108,11 @@ namespace AlriLio.Tests
             Assert.Equal("wrong or expired this coupon code ..", Add("FIRST", Bob)[409]);
             Assert.Equal("this coupon code already used", Add("ONCE", Carol)[409]);
             Assert.Equal("this coupon code already used", Add("ROSE20", Ann)[409]);
+            Assert.Equal("this coupon code already used", Add("ORDER10", Dan)[409]);
             Assert.Equal("User limitation types not defined", Add("ODD", Carol)[404]);
             Assert.Equal(0, PendingRows(Carol));
             Assert.Equal(0, PendingRows(Bob));
+            Assert.Equal(0, PendingRows(Dan));
 
             using (var db = new BGEntities())
                 TestDb.AddDiscount(db, 2, 30m);
@@ -165,7 +168,7 @@ namespace AlriLio.Tests
             var left = CartDiscounts(Dan);
             Assert.DoesNotContain(left, d => d.discountId == rose20);
             Assert.Contains(left, d => d.discountId == offer);
-            Assert.Contains(left, d => d.discountId == automatic && d.priceAfterDiscount == 90m);
+            Assert.Equal(90m, Assert.Single(left, d => d.discountId == automatic).priceAfterDiscount);
             var error = Assert.Throws<Exception>(() => DiscountCoupon_BL.DeleteCustomerCoupoun("NOPE", Dan, 2));
             Assert.Equal("رمز القسيمة خاطئ أو منتهي الصلاحية", error.Message);
         }

@@ -56,6 +56,14 @@ namespace AlriLio.Tests
                 db.SaveChanges();
             }
             Assert.Equal(150m, new DiscountAtProduct(newcomer, new List<string>(), roseId).CalculateDiscount().priceAfterDiscount);
+
+            // A regular discount kept off products with an old price: the capped 30 % gives way to 40 off.
+            using (var db = new BGEntities())
+            {
+                db.Discounts.Single(d => d.MaximumDiscountAmount == 50m).NotApplayToProductHaveOldPrice = true;
+                db.SaveChanges();
+            }
+            Assert.Equal(160m, new DiscountAtProduct(returning, new List<string>(), roseId).CalculateDiscount().priceAfterDiscount);
         }
 
         [Fact]
@@ -123,7 +131,7 @@ namespace AlriLio.Tests
         public void BuyNGetNFreeDiscountsTheCheapUnitOfEachWholeGroupOnce()
         {
             TestDb.Reset();
-            int roseId, muskId, muskLine, musk10;
+            int roseId, muskId, muskLine, musk10, plainId;
             using (var db = new BGEntities())
             {
                 TestDb.AddLanguages(db);
@@ -136,6 +144,10 @@ namespace AlriLio.Tests
                 var offer = TestDb.AddDiscount(db, 1, 100m, rose, musk);
                 offer.Discount_ByNgetN_List.Add(new Discount_ByNgetN_List { BuyN = 2, GetNfree = 1 });
                 db.SaveChanges();
+                // Customer 8: seven roses priced by the better of two product discounts, and two cheap units not on the offer.
+                var twoOffs = new[] { 45m, 48m }.Select((price, i) => new DiscountAtProductModel { discountId = 901 + i, discountTypeId = 3, priceBeforeDiscount = 50m, priceAfterDiscount = price });
+                TestDb.AddCartLine(db, 8, rose, 7, discountJson: JsonConvert.SerializeObject(twoOffs));
+                plainId = TestDb.AddCartLine(db, 8, TestDb.AddProduct(db, 10m, "Plain"), 2).ProductId;
                 roseId = rose.Id;
                 muskId = musk.Id;
                 musk10 = tenOff.DiscountUID;
@@ -155,6 +167,12 @@ namespace AlriLio.Tests
             Assert.Equal(musk10, muskDiscounts[0].discountId);
             Assert.Equal(new[] { 36m, 0m, 100m }, new[] { muskDiscounts[1].discountValue, muskDiscounts[1].priceAfterDiscount, muskDiscounts[1].discountPercentage });
             Assert.Equal(muskLine, muskDiscounts[1].cartItemId);
+
+            // Two whole groups of roses, each with its free rose at the better price; the plain units are never free.
+            var cart8 = new DiscountBuyNGetNfree(8, new List<string>()).RunDiscount(out productIds, 1);
+            Assert.Equal(new[] { 45m, 10m }, cart8.Select(c => c.Price));
+            Assert.Equal(new[] { 45m, 45m }, cart8[0].productDiscountJSON.Where(d => d.discountTypeId == 1).Select(d => d.discountValue));
+            Assert.Empty(cart8.Single(c => c.ProductId == plainId).productDiscountJSON);
         }
     }
 }

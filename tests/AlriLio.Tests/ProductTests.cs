@@ -20,6 +20,7 @@ namespace AlriLio.Tests
                 db.Set<SpecificationAttribute>().Add(new SpecificationAttribute());
                 db.SaveChanges();
                 var product = TestDb.AddProduct(db, 100m, "Rose oil", "زيت الورد");
+                product.Brand.BrandLanguages.Add(new BrandLanguage { LanguageID = 2, BrandName = "العلامة" });
                 productId = product.Id;
                 TestDb.AddCategory(db, "Oils", product);
                 TestDb.AddDiscount(db, 3, 20m, product);
@@ -41,11 +42,12 @@ namespace AlriLio.Tests
             Assert.True(page.IsDiscounted);
             Assert.True(page.IsCartList);
             Assert.False(page.IsWishList);
-            Assert.Equal("Brand", page.BrandName);
+            Assert.Equal("العلامة", page.BrandName);
             Assert.Equal("Oils", page.ProductCategoryList.Single().CategoryName);
             var specification = page.C_ProductSpecificationList.Single();
             Assert.Equal("الحجم", specification.SpecificationName);
             Assert.Equal("50 ml", specification.SpecificationOptionName);
+            Assert.Null(Product_BL.GetProductEntity(productId + 1, 2, 7));
         }
 
         [Fact]
@@ -65,7 +67,7 @@ namespace AlriLio.Tests
                 hidden.Published = false;
                 gone.Deleted = true;
                 categoryA = TestDb.AddCategory(db, "A", rose, hidden, gone).Id;
-                TestDb.AddCategory(db, "B", musk);
+                TestDb.AddCategory(db, "B", musk, rose);
                 db.SaveChanges();
                 TestDb.AddCartLine(db, 7, musk, 1, ShoppingCartType.Wishlist);
             }

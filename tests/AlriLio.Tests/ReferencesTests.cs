@@ -29,7 +29,7 @@ namespace AlriLio.Tests
                 db.References.Add(dark);
                 db.References.Add(new Reference { TableID = 7, ParentID = red.ReferenceUID, IsActive = false, MediaID = 9 });
                 db.SaveChanges();
-                return new[] { red.ReferenceUID, blue.ReferenceUID, grey.ReferenceUID };
+                return new[] { red.ReferenceUID, blue.ReferenceUID, grey.ReferenceUID, size.ReferenceUID };
             }
         }
 
@@ -50,6 +50,7 @@ namespace AlriLio.Tests
             var grey = References_BL.GetReferencesEntity_ByID(ids[2], 2);
             Assert.Equal("Grey", grey.Title);
             Assert.Equal("Colour", grey.TableName);
+            Assert.Equal(0, References_BL.GetReferencesEntity_ByID(ids[3], 1).MediaID);
         }
     
         [Fact]

@@ -49,6 +49,9 @@ namespace AlriLio.Tests
                 var oils = TestDb.AddCategory(db, "Body Oils");
                 var rose = TestDb.AddCategory(db, "Rose");
                 rose.ParentCategoryId = oils.Id;
+                var arabicOnly = new Category { Published = true };
+                arabicOnly.CategoryLanguages.Add(new CategoryLanguage { LanguageID = 2, CategoryName = "عود" });
+                db.Categories.Add(arabicOnly);
                 TestDb.AddProduct(db, 10m, "Rose oil");
                 db.WPM_Pages.Add(Page("home", 1, 1));
                 db.WPM_Pages.Add(Page("shop", 1, 2));
@@ -63,6 +66,9 @@ namespace AlriLio.Tests
                 var arabic = Page("faq", 1, 1);
                 arabic.LangID = 2;
                 db.WPM_Pages.Add(arabic);
+                var offers = Page("offers", 1, 2, "/shop?page=2&sort=price");
+                offers.LangID = 2;
+                db.WPM_Pages.Add(offers);
                 db.SaveChanges();
             }
 
@@ -95,6 +101,8 @@ namespace AlriLio.Tests
             Assert.Contains("<ul class='submobile-mega-dropdown'>", mobile);
 
             string sitemap = Read("Sitemap.XML");
+            System.Xml.Linq.XDocument.Parse(sitemap);
+            Assert.Contains("<loc>http://localhost/shop?page=2&amp;sort=price</loc>", sitemap);
             Assert.Contains("<loc>http://localhost</loc>", sitemap);
             Assert.Contains("<loc>http://localhost/ar/pages/faq</loc>", sitemap);
             Assert.DoesNotContain("pages/home", sitemap);

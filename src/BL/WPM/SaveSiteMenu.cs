@@ -424,16 +424,17 @@ namespace AlriLio.BL.WPM
                     {
                         html += "<li>";
                         html = html + "<ul>" + System.Environment.NewLine;
-                        // CategoryName is the name for the current LanguageID. The link path uses
-                        // the category id plus the name as processed by StripSpacesCategory.
-                        html = html + "<li class='menu-title'><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName.ToString()) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
+                        // CategoryName is the name for the current LanguageID, null when it has
+                        // none. The link path uses the category id plus the name as processed by
+                        // StripSpacesCategory.
+                        html = html + "<li class='menu-title'><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
                         html += CreateSubMenu_Html_Categories(m.Id);
                         html += "</ul>";
                         html += "</li>";
                     }
                     else
                     {
-                        html = html + "<li class='menu-title'><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName.ToString()) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
+                        html = html + "<li class='menu-title'><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
                     }
                 }
                 return html;
@@ -470,7 +471,7 @@ namespace AlriLio.BL.WPM
                     if (m.ParentCategoryId == 0)
                     {
                         html += "<li>";
-                        html = html + "<a class='' href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName.ToString()) + "'>" + m.CategoryName + System.Environment.NewLine + "</a>" + System.Environment.NewLine;
+                        html = html + "<a class='' href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName) + "'>" + m.CategoryName + System.Environment.NewLine + "</a>" + System.Environment.NewLine;
                         html = html + "<ul class='submobile-mega-dropdown'>" + System.Environment.NewLine;
                         html += CreateSubMenu_Html_Categories(m.Id);
                         html += "</ul>";
@@ -478,7 +479,7 @@ namespace AlriLio.BL.WPM
                     }
                     else
                     {
-                        html = html + "<li><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName.ToString()) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
+                        html = html + "<li><a href='/Language/En/CategoryProducts/" + m.Id.ToString() + "/" + Common.GeneralUtilities.StripSpacesCategory(m.CategoryName) + "'>" + m.CategoryName + System.Environment.NewLine + "</a></li>" + System.Environment.NewLine;
                     }
                 }
                 return html;
@@ -534,7 +535,7 @@ namespace AlriLio.BL.WPM
 
                     // A page without a URL maps to /{UniqueSeoCode}/pages/{name}. A URL containing
                     // "http" is used as is, and anything else is treated as a path relative to the
-                    // host.
+                    // host. A URL is escaped for XML, so '&' in a query string becomes '&amp;'.
                     if (String.IsNullOrEmpty(allPages[intIndex].Wpm_HttpURL))
                     {
                         sitemapContent = sitemapContent + " <loc>" + hostName + "/" + allPages[intIndex].Language.UniqueSeoCode
@@ -542,11 +543,11 @@ namespace AlriLio.BL.WPM
                     }
                     else if (allPages[intIndex].Wpm_HttpURL.ToLower().Contains("http"))
                     {
-                        sitemapContent = sitemapContent + " <loc>" + allPages[intIndex].Wpm_HttpURL + "</loc>" + Environment.NewLine;
+                        sitemapContent = sitemapContent + " <loc>" + System.Security.SecurityElement.Escape(allPages[intIndex].Wpm_HttpURL) + "</loc>" + Environment.NewLine;
                     }
                     else
                     {
-                        sitemapContent = sitemapContent + " <loc>" + hostName + allPages[intIndex].Wpm_HttpURL + "</loc>" + Environment.NewLine;
+                        sitemapContent = sitemapContent + " <loc>" + hostName + System.Security.SecurityElement.Escape(allPages[intIndex].Wpm_HttpURL) + "</loc>" + Environment.NewLine;
                     }
                     sitemapContent = sitemapContent + " <lastmod>" + lastmodifiedDate + "</lastmod>" + Environment.NewLine;
                     sitemapContent = sitemapContent + " <changefreq>Always</changefreq>" + Environment.NewLine;
