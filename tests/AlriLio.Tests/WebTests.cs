@@ -215,6 +215,21 @@ namespace AlriLio.Tests
                 return cookie.Expires > DateTime.Now.AddYears(20) ? cookie.Value : "expires too soon";
             }));
 
+            // Requests served at the same time, each looking texts up on its own thread.
+            Assert.Equal("", site.Run(_ =>
+            {
+                var failures = new System.Collections.Concurrent.ConcurrentBag<string>();
+                var threads = Enumerable.Range(0, 8).Select(n => new System.Threading.Thread(() =>
+                {
+                    HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("Default.aspx", "", new StringWriter()));
+                    try { for (int i = 0; i < 50; i++) if (BelvaNorFrontContext.GetLocalResourcevalue("Products.Title") != "Our products") failures.Add("wrong text"); }
+                    catch (Exception e) { failures.Add(e.Message); }
+                })).ToList();
+                threads.ForEach(t => t.Start());
+                threads.ForEach(t => t.Join());
+                return string.Join(" ", failures.Distinct());
+            }));
+
             string page = site.Page("Title.aspx", "<%@ Page Language=\"C#\" %><h1><asp:Literal runat=\"server\" Text=\"<%$ BelvaNorFrontResources: Products.Title %>\" /></h1>",
                 BelvaNorFrontContext.CONST_LanguageCOOKIE + "=2");
             Assert.Contains("<h1>منتجاتنا</h1>", page);
