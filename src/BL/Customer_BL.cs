@@ -13,8 +13,8 @@ namespace AlriLio.BL
     public class Customer_BL
     {
         /// <summary>
-        /// Returns the SaveChanges count on success and -1 on any exception or unknown cart type.
-        /// Wishlist repeats return 1 without touching the row. A failed tracking script write
+        /// Returns the SaveChanges count on success, and -1 on any exception or when the existing
+        /// line's cart type is unknown. Wishlist repeats return 1 without touching the row. A failed tracking script write
         /// does not undo or fail the add.
         /// </summary>
         public static int AddToShopingCart(int UserId, int CartTypeID, int ProductID, int Quantity, string Attributes)
